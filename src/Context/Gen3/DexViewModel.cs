@@ -1,0 +1,134 @@
+using System.Linq;
+using Caliburn.Micro;
+using PokeCrafter.Context.Gen3.Model;
+using PokeCrafter.Lib.Gen_3;
+
+namespace PokeCrafter.Context.Gen3
+{
+    /// <summary>
+    /// Seen and owned flags for each listed creature, plus the national index unlock, over four
+    /// save blocks.
+    /// </summary>
+    public class DexViewModel : Screen
+    {
+        private BindableCollection<DexData> _pokemon;
+
+        public DexViewModel(TrainerInfoBlockData blockData1,
+                            TeamAndItemsBlockData blockData2,
+                            NationalPokedexBAndCBlockData blockData3,
+                            RivalInfoBlockData blockData4)
+        {
+            BlockData1 = blockData1;
+            BlockData2 = blockData2;
+            BlockData3 = blockData3;
+            BlockData4 = blockData4;
+        }
+
+        private TrainerInfoBlockData BlockData1 { get; set; }
+        private TeamAndItemsBlockData BlockData2 { get; set; }
+        private NationalPokedexBAndCBlockData BlockData3 { get; set; }
+        private RivalInfoBlockData BlockData4 { get; set; }
+
+        public BindableCollection<DexData> Pokemon
+        {
+            get
+            {
+                // Built on first read and kept until deactivation.
+                if(_pokemon == null)
+                {
+                    // Keeps entries with a dex number and a species id below 412, ordered by dex
+                    // number.
+                    var pokemon = SaveEditorViewModel.PokemonListCache.Where(u => u.Dex_Id != 0 && u.Pokemon_Id < 412).OrderBy(u => u.Dex_Id).ToList();
+
+                    var collection = new BindableCollection<DexData>();
+                    // Both arrays are indexed by Dex_Id - 1, so dex number 1 reads element 0.
+                    var ownedArr = BlockData1.PokedexOwned;
+                    var seenArr = BlockData4.PokedexSeenC;
+
+                    // Notifications are off while filling, so the view gets one Refresh instead of
+                    // one change per entry.
+                    collection.IsNotifying = false;
+                    foreach (var p in pokemon)
+                    {
+                        collection.Add(new DexData(BlockData1, BlockData2, BlockData3, BlockData4)
+                                           {
+                                               DexId = p.Dex_Id,
+                                               Name = p.Name,
+                                               Icon = p.Icon.Data,
+                                               Owned = ownedArr[p.Dex_Id - 1],
+                                               Seen = seenArr[p.Dex_Id - 1]
+                                           });
+                    }
+                    collection.IsNotifying = true;
+                    collection.Refresh();
+
+                    _pokemon = collection;
+                }
+                return _pokemon;
+            }
+        }
+
+        public bool NationalDex
+        {
+            get { return BlockData1.NationalPokedexAUnlocked; }
+            set
+            {
+                // The unlock is stored in three places and all are set together; the getter reads
+                // only the first.
+                BlockData1.NationalPokedexAUnlocked = value;
+                BlockData3.NationalPokedexBUnlocked = value;
+                BlockData3.NationalPokedexCUnlocked = value;
+                NotifyOfPropertyChange(() => NationalDex);
+            }
+        }
+
+        /// <summary>
+        /// Going through Pokemon builds the list first if it is not built yet.
+        /// </summary>
+        public void OwnedAll()
+        {
+            foreach(DexData d in Pokemon)
+            {
+                d.Owned = true;
+            }
+        }
+
+        public void OwnedNone()
+        {
+            foreach(DexData d in Pokemon)
+            {
+                d.Owned = false;
+            }
+        }
+
+        public void SeenAll()
+        {
+            foreach(DexData d in Pokemon)
+            {
+                d.Seen = true;
+            }
+        }
+
+        public void SeenNone()
+        {
+            foreach(DexData d in Pokemon)
+            {
+                d.Seen = false;
+            }
+        }
+
+        /// <summary>
+        /// After this the blocks are null, so Pokemon must not be read again on this instance.
+        /// </summary>
+        protected override void OnDeactivate(bool close)
+        {
+            Pokemon.Clear();
+            _pokemon = null;
+            BlockData1 = null;
+            BlockData2 = null;
+            BlockData3 = null;
+            BlockData4 = null;
+            base.OnDeactivate(close);
+        }
+    }
+}
