@@ -10,6 +10,14 @@ namespace PokeCrafter.Lib
         string Generation { get; }
     }
 
+    /// <summary>
+    /// One 4 KiB block of a save file, as it is written back.
+    /// </summary>
+    public interface IBlockData
+    {
+        byte[] GetFinalData();
+    }
+
     public interface IGenData
     {
         string Generation { get; }

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Caliburn.Micro;
 using PokeCrafter.Context.Gen3.Model;
 using PokeCrafter.Lib.Gen_3;
@@ -120,7 +122,7 @@ namespace PokeCrafter.Context.Gen3
         /// <summary>
         /// After this the blocks are null, so Pokemon must not be read again on this instance.
         /// </summary>
-        protected override void OnDeactivate(bool close)
+        protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
         {
             Pokemon.Clear();
             _pokemon = null;
@@ -128,7 +130,7 @@ namespace PokeCrafter.Context.Gen3
             BlockData2 = null;
             BlockData3 = null;
             BlockData4 = null;
-            base.OnDeactivate(close);
+            return base.OnDeactivateAsync(close, cancellationToken);
         }
     }
 }

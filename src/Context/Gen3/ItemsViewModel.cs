@@ -4,6 +4,8 @@ using System.Linq;
 using PokeCrafter.Domain;
 using PokeCrafter.Lib.Gen_3;
 using System;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace PokeCrafter.Context.Gen3 {
 	/// <summary>
@@ -553,9 +555,9 @@ namespace PokeCrafter.Context.Gen3 {
 		/// Cleanup runs on every deactivation, not only on close. Only the constructor fills the
 		/// lists, so they stay null afterwards.
 		/// </summary>
-		protected override void OnDeactivate(bool close) {
+		protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken) {
 			Cleanup();
-			base.OnDeactivate(close);
+			return base.OnDeactivateAsync(close, cancellationToken);
 		}
 	}
 }

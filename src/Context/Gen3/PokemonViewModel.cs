@@ -11,6 +11,8 @@ namespace PokeCrafter.Context.Gen3
     using System.IO;
     using System.Linq;
     using System.Reflection;
+    using System.Threading;
+    using System.Threading.Tasks;
     using System.Windows;
 
     /// <summary>
@@ -73,27 +75,25 @@ namespace PokeCrafter.Context.Gen3
             if (LanguageList == null)
                 LanguageList = new List<Language>
                 {
-                    Language.JAPANESE,
-                    Language.ENGLISH,
-                    Language.FRENCH,
-                    Language.ITALIAN,
-                    Language.DEUTSCH,
-                    Language.SPANISH,
-                    Language.KOREAN,
-                    Language.CHINESE
+                    Language.Japanese,
+                    Language.English,
+                    Language.French,
+                    Language.Italian,
+                    Language.German,
+                    Language.Spanish,
+                    Language.Korean
                 };
 
             if (GameOriginList == null)
                 GameOriginList = new List<GameOrigin>
                 { 
-                    GameOrigin.US_RUBY,
-                    GameOrigin.US_SAPPHIRE,
-                    GameOrigin.US_EMERALD,
-                    GameOrigin.US_FIRERED,
-                    GameOrigin.US_LEAFGREEN,
-                    GameOrigin.US_COLOSSEUM,
-                    GameOrigin.EGG,
-                    GameOrigin.JP_COLOSSEUM
+                    GameOrigin.Ruby,
+                    GameOrigin.Sapphire,
+                    GameOrigin.Emerald,
+                    GameOrigin.FireRed,
+                    GameOrigin.LeafGreen,
+                    GameOrigin.ColosseumOrXD,
+                    GameOrigin.ColosseumBonusDisc
                 };
 
             if (BallCaughtList == null)
@@ -110,8 +110,7 @@ namespace PokeCrafter.Context.Gen3
                     PokeballCaught.REPEATBALL,
                     PokeballCaught.TIMERBALL,
                     PokeballCaught.LUXURYBALL,
-                    PokeballCaught.PREMIERBALL,
-                    PokeballCaught.POKEWALKERR
+                    PokeballCaught.PREMIERBALL
                 };
 
             if (LocationList == null)
@@ -1240,11 +1239,11 @@ namespace PokeCrafter.Context.Gen3
                 SelectedLocation = null;
             }
 
-            protected override void OnDeactivate(bool close)
+            protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
             {
                 // Cleanup runs on every deactivation, whether or not close is true.
                 Cleanup();
-                base.OnDeactivate(close);
+                return base.OnDeactivateAsync(close, cancellationToken);
             }
 
             PokemonData _originalData;

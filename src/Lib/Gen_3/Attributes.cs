@@ -145,4 +145,55 @@ namespace PokeCrafter.Lib.Gen_3
         DRAGON,
         DARK
     }
+
+    public enum Nature : byte
+    {
+        /// <summary>
+        /// The nature is the personality value mod 25, in this order.
+        /// </summary>
+        HARDY,
+        LONELY,
+        BRAVE,
+        ADAMANT,
+        NAUGHTY,
+        BOLD,
+        DOCILE,
+        RELAXED,
+        IMPISH,
+        LAX,
+        TIMID,
+        HASTY,
+        SERIOUS,
+        JOLLY,
+        NAIVE,
+        MODEST,
+        MILD,
+        QUIET,
+        BASHFUL,
+        RASH,
+        CALM,
+        GENTLE,
+        SASSY,
+        CAREFUL,
+        QUIRKY
+    }
+
+    public enum PokeballCaught : byte
+    {
+        /// <summary>
+        /// The ball numbers match their item indexes.
+        /// </summary>
+        MASTERBALL = 0x01,
+        ULTRABALL = 0x02,
+        GREATBALL = 0x03,
+        POKEBALL = 0x04,
+        SAFARIBALL = 0x05,
+        NETBALL = 0x06,
+        DIVEBALL = 0x07,
+        NESTBALL = 0x08,
+        REPEATBALL = 0x09,
+        TIMERBALL = 0x0A,
+        LUXURYBALL = 0x0B,
+        PREMIERBALL = 0x0C
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Text;
 using Caliburn.Micro;
 
@@ -103,6 +104,35 @@ namespace PokeCrafter.Lib.Gen_3
             UInt16 part2 = BitConverter.ToUInt16(hexSplit, 2);
             // The cast drops any carry, so 0xFFFF + 0x0001 gives 0x0000.
             return (UInt16) (part1 + part2);
+        }
+
+        /// <summary>
+        /// Picks the value that the save's game uses, such as a field's offset.
+        /// </summary>
+        protected T ForGame<T>(T rubySapphire, T emerald, T fireRedLeafGreen)
+        {
+            switch (Parent.GameCode)
+            {
+                case GameCode.RUBY_SAPPHIRE:
+                    return rubySapphire;
+                case GameCode.FIRERED_LEAFGREEN:
+                    return fireRedLeafGreen;
+                default:
+                    return emerald;
+            }
+        }
+
+        /// <summary>
+        /// The 49 bytes of Pokédex flags at offset; index n - 1 is national number n.
+        /// </summary>
+        protected BitArray GetDexFlags(int offset)
+        {
+            return new BitArray(ByteHelper.SubByteArray(offset, Raw, 49));
+        }
+
+        protected void SetDexFlags(int offset, BitArray flags)
+        {
+            ByteHelper.ReplaceBytes(Raw, offset, ByteHelper.BitToByteArray(flags));
         }
 
         public virtual byte[] GetFinalData()
