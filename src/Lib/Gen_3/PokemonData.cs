@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq.Expressions;
 using Caliburn.Micro;
 using PokeCrafter.Domain;
 
@@ -401,7 +402,7 @@ namespace PokeCrafter.Lib.Gen_3
             return (Raw[0x1B] & (1 << bit)) != 0;
         }
 
-        private void SetMark(int bit, bool value, System.Linq.Expressions.Expression<Func<bool>> property)
+        private void SetMark(int bit, bool value, Expression<Func<bool>> property)
         {
             Raw[0x1B] = (byte)(value ? Raw[0x1B] | (1 << bit) : Raw[0x1B] & ~(1 << bit));
             NotifyOfPropertyChange(property);
