@@ -336,30 +336,30 @@ namespace PokeCrafter.Context.Gen3
 
                             // Every current move is checked before MovesList is narrowed, because
                             // the SelectedMoveN getters search MovesList. A move missing from the
-                            // narrowed list would make its getter return null. Each move must also
-                            // resolve in the current list, or reading Move_Id here throws.
-                            if (!learnableMoves.Contains(SelectedMove1.Move_Id))
+                            // narrowed list would make its getter return null. An empty slot (move 0
+                            // has no catalogue entry, so its getter returns null) passes.
+                            if (SelectedMove1 != null && !learnableMoves.Contains(SelectedMove1.Move_Id))
                             {
                                 MessageBox.Show("Move 1 is unlearnable. Please change it to a valid move first before continuing.");
                                 _limitMoves = false;
                                 NotifyOfPropertyChange(() => LimitMoves);
                                 return;
                             }
-                            if (!learnableMoves.Contains(SelectedMove2.Move_Id))
+                            if (SelectedMove2 != null && !learnableMoves.Contains(SelectedMove2.Move_Id))
                             {
                                 MessageBox.Show("Move 2 is unlearnable. Please change it to a valid move first before continuing.");
                                 _limitMoves = false;
                                 NotifyOfPropertyChange(() => LimitMoves);
                                 return;
                             }
-                            if (!learnableMoves.Contains(SelectedMove3.Move_Id))
+                            if (SelectedMove3 != null && !learnableMoves.Contains(SelectedMove3.Move_Id))
                             {
                                 MessageBox.Show("Move 3 is unlearnable. Please change it to a valid move first before continuing.");
                                 _limitMoves = false;
                                 NotifyOfPropertyChange(() => LimitMoves);
                                 return;
                             }
-                            if (!learnableMoves.Contains(SelectedMove4.Move_Id))
+                            if (SelectedMove4 != null && !learnableMoves.Contains(SelectedMove4.Move_Id))
                             {
                                 MessageBox.Show("Move 4 is unlearnable. Please change it to a valid move first before continuing.");
                                 _limitMoves = false;
