@@ -17,7 +17,7 @@ namespace PokeCrafter.Lib
         public static byte[] StreamToByteArray(string file)
         {
             // FileMode.Open throws if the file does not exist. The whole file is read into memory.
-            using (FileStream fs = File.Open(file, FileMode.Open))
+            using (FileStream fs = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (MemoryStream ms = new MemoryStream())
                 {

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Threading.Tasks;
+using Caliburn.Micro;
 using PokeCrafter.Context.Gen3;
 using PokeCrafter.Lib.Gen_3;
 using Xunit;
@@ -67,6 +69,21 @@ namespace PokeCrafter.Tests
 
             Assert.False(dex.NationalDex);
             Assert.Equal(0, file[TestSave.Section(0) + mark] + file[TestSave.Section(2) + flag] + file[TestSave.Section(2) + variable] + file[TestSave.Section(2) + variable + 1]);
+        }
+
+        [Fact]
+        public async Task KeepsItsListUntilClosed()
+        {
+            var dex = OpenDex(GameCode.EMERALD, out var editor);
+
+            IScreen screen = dex;
+            await screen.ActivateAsync();
+            Assert.Equal(386, dex.Pokemon.Count);
+            await screen.DeactivateAsync(false);
+            await screen.ActivateAsync();
+            dex.OwnedAll();
+
+            Assert.Equal(386, dex.Pokemon.Count(u => u.Owned));
         }
     }
 }

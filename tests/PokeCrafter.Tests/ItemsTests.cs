@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
+using Caliburn.Micro;
 using PokeCrafter.Context.Gen3;
 using PokeCrafter.Lib.Gen_3;
 using Xunit;
@@ -50,6 +52,25 @@ namespace PokeCrafter.Tests
 
             Assert.Equal(new[] { exclusive }.Where(u => u != ""), items.KeyItemsList.Select(u => u.Exclusive ?? "").Where(u => u != "").Distinct());
             Assert.Equal(new[] { exclusive }.Where(u => u != ""), items.PCItemsList.Select(u => u.Exclusive ?? "").Where(u => u != "").Distinct());
+        }
+
+        [Fact]
+        public async Task KeepsItsListsUntilClosed()
+        {
+            TestSave.Open(GameCode.EMERALD);
+            var items = new ItemsViewModel(TestSave.Block<TeamAndItemsBlockData>());
+
+            IScreen screen = items;
+            await screen.ActivateAsync();
+            await screen.DeactivateAsync(false);
+            await screen.ActivateAsync();
+            items.SelectedConsumableItem = items.Data.ItemPocket[0];
+
+            Assert.Equal(13, items.SelectedConsumableItemFromList.Item_Id);
+
+            await screen.DeactivateAsync(true);
+
+            Assert.Null(items.ConsumableItemsList);
         }
     }
 }

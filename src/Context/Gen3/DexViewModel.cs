@@ -35,7 +35,7 @@ namespace PokeCrafter.Context.Gen3
         {
             get
             {
-                // Built on first read and kept until deactivation.
+                // Built on first read and kept until close.
                 if(_pokemon == null)
                 {
                     // Keeps entries with a dex number and a species id below 412, ordered by dex
@@ -120,16 +120,20 @@ namespace PokeCrafter.Context.Gen3
         }
 
         /// <summary>
-        /// After this the blocks are null, so Pokemon must not be read again on this instance.
+        /// On close the blocks are set to null, so Pokemon must not be read again on this instance.
+        /// A deactivation that does not close keeps them.
         /// </summary>
         protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
         {
-            Pokemon.Clear();
-            _pokemon = null;
-            BlockData1 = null;
-            BlockData2 = null;
-            BlockData3 = null;
-            BlockData4 = null;
+            if (close)
+            {
+                Pokemon.Clear();
+                _pokemon = null;
+                BlockData1 = null;
+                BlockData2 = null;
+                BlockData3 = null;
+                BlockData4 = null;
+            }
             return base.OnDeactivateAsync(close, cancellationToken);
         }
     }

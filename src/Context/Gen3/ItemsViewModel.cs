@@ -552,11 +552,12 @@ namespace PokeCrafter.Context.Gen3 {
 		}
 
 		/// <summary>
-		/// Cleanup runs on every deactivation, not only on close. Only the constructor fills the
-		/// lists, so they stay null afterwards.
+		/// Cleanup runs only on close. Only the constructor fills the lists, so a screen that is
+		/// deactivated and then activated again keeps them.
 		/// </summary>
 		protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken) {
-			Cleanup();
+			if (close)
+				Cleanup();
 			return base.OnDeactivateAsync(close, cancellationToken);
 		}
 	}

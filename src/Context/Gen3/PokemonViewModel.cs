@@ -1241,8 +1241,9 @@ namespace PokeCrafter.Context.Gen3
 
             protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
             {
-                // Cleanup runs on every deactivation, whether or not close is true.
-                Cleanup();
+                // Cleanup runs only on close, so a screen that is activated again keeps its data.
+                if (close)
+                    Cleanup();
                 return base.OnDeactivateAsync(close, cancellationToken);
             }
 

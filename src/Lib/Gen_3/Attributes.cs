@@ -19,15 +19,15 @@ namespace PokeCrafter.Lib.Gen_3
         Healthy = 0x00,
 
         /// <summary>
-        /// Sleep_1 shares 0x00 with Healthy, so the enum name of a zero value is ambiguous.
+        /// The low three bits count the turns left asleep, from 1 to 7.
         /// </summary>
-        Sleep_1 = 0x00,
-        Sleep_2 = 0x01,
-        Sleep_3 = 0x02,
-        Sleep_4 = 0x03,
-        Sleep_5 = 0x04,
-        Sleep_6 = 0x05,
-        Sleep_7 = 0x06,
+        Sleep_1 = 0x01,
+        Sleep_2 = 0x02,
+        Sleep_3 = 0x03,
+        Sleep_4 = 0x04,
+        Sleep_5 = 0x05,
+        Sleep_6 = 0x06,
+        Sleep_7 = 0x07,
 
         Poison = 0x08,
         Burn = 0x10,
