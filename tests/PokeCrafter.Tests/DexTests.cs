@@ -74,7 +74,7 @@ namespace PokeCrafter.Tests
         [Fact]
         public async Task KeepsItsListUntilClosed()
         {
-            var dex = OpenDex(GameCode.EMERALD, out var editor);
+            var dex = OpenDex(GameCode.EMERALD, out _);
 
             IScreen screen = dex;
             await screen.ActivateAsync();
