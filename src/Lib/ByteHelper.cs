@@ -230,7 +230,7 @@ namespace PokeCrafter.Lib
         /// <param name="bits">Bits to insert into byte</param>
         /// <param name="offset">Bit position where bits begins</param>
         /// <returns></returns>
-        public static byte InserBit(byte data, BitArray bits, int offset)
+        public static byte InsertBit(byte data, BitArray bits, int offset)
         {
             // In a BitArray built from a byte, index 0 is the rightmost bit. offset + bits.Count
             // above 8 throws.
@@ -243,7 +243,7 @@ namespace PokeCrafter.Lib
             return BitToByte(byteToBit);
         }
 
-        public static byte[] InserBit(byte[] data, BitArray bits, int offset)
+        public static byte[] InsertBit(byte[] data, BitArray bits, int offset)
         {
             // A length of 1, 2, 4 or 8 bytes comes back unchanged. Other lengths go through the
             // rounding or chunking in BitToByteArray.

@@ -89,8 +89,7 @@ namespace PokeCrafter.Lib.Gen_3
             // Only the first size bytes are summed, as 32-bit words, where size is the content
             // length for this section.
             int size = SectionIdTable.GetContents(SectionID);
-            int i = 0;
-            for (i = 0; i < size; i += 4)
+            for (int i = 0; i < size; i += 4)
             {
                 // The uint sum wraps modulo 2^32 in the default unchecked context.
                 checksum += BitConverter.ToUInt32(Raw, i);
