@@ -293,7 +293,7 @@ namespace PokeCrafter.Context.Gen3 {
 			if (SelectedBerry != null && SelectedBerryFromList != null) {
 				SelectedBerry.ItemIndex = Convert.ToUInt16(SelectedBerryFromList.Item_Id);
 				SelectedBerry.Quantity = (BerryQuantity == 0) ? (ushort)1 : BerryQuantity;
-				SortBerryies();
+				SortBerries();
 			}
 		}
 
@@ -301,14 +301,14 @@ namespace PokeCrafter.Context.Gen3 {
 			if (SelectedBerry != null) {
 				SelectedBerry.ItemIndex = 0;
 				SelectedBerry.Quantity = 0;
-				SortBerryies();
+				SortBerries();
 			}
 		}
 
 		/// <summary>
 		/// Does the same compaction as SortPCItems, on the berry pocket.
 		/// </summary>
-		public void SortBerryies() {
+		public void SortBerries() {
 			var removed = new List<ItemData>();
 
 			foreach (var item in Data.BerryPocket.Where(u => u.ItemIndex == 0).ToList()) {
