@@ -15,21 +15,21 @@ namespace PokeCrafter.Context.Gen3
     {
         private BindableCollection<DexData> _pokemon;
 
-        public DexViewModel(TrainerInfoBlockData blockData1,
-                            TeamAndItemsBlockData blockData2,
-                            NationalPokedexBAndCBlockData blockData3,
-                            RivalInfoBlockData blockData4)
+        public DexViewModel(TrainerInfoBlockData trainerInfo,
+                            TeamAndItemsBlockData teamAndItems,
+                            NationalPokedexBAndCBlockData nationalPokedex,
+                            RivalInfoBlockData rivalInfo)
         {
-            BlockData1 = blockData1;
-            BlockData2 = blockData2;
-            BlockData3 = blockData3;
-            BlockData4 = blockData4;
+            TrainerInfo = trainerInfo;
+            TeamAndItems = teamAndItems;
+            NationalPokedex = nationalPokedex;
+            RivalInfo = rivalInfo;
         }
 
-        private TrainerInfoBlockData BlockData1 { get; set; }
-        private TeamAndItemsBlockData BlockData2 { get; set; }
-        private NationalPokedexBAndCBlockData BlockData3 { get; set; }
-        private RivalInfoBlockData BlockData4 { get; set; }
+        private TrainerInfoBlockData TrainerInfo { get; set; }
+        private TeamAndItemsBlockData TeamAndItems { get; set; }
+        private NationalPokedexBAndCBlockData NationalPokedex { get; set; }
+        private RivalInfoBlockData RivalInfo { get; set; }
 
         public BindableCollection<DexData> Pokemon
         {
@@ -44,15 +44,15 @@ namespace PokeCrafter.Context.Gen3
 
                     var collection = new BindableCollection<DexData>();
                     // Both arrays are indexed by Dex_Id - 1, so dex number 1 reads element 0.
-                    var ownedArr = BlockData1.PokedexOwned;
-                    var seenArr = BlockData4.PokedexSeenC;
+                    var ownedArr = TrainerInfo.PokedexOwned;
+                    var seenArr = RivalInfo.PokedexSeenC;
 
                     // Notifications are off while filling, so the view gets one Refresh instead of
                     // one change per entry.
                     collection.IsNotifying = false;
                     foreach (var p in pokemon)
                     {
-                        collection.Add(new DexData(BlockData1, BlockData2, BlockData3, BlockData4)
+                        collection.Add(new DexData(TrainerInfo, TeamAndItems, NationalPokedex, RivalInfo)
                                            {
                                                DexId = p.Dex_Id,
                                                Name = p.Name,
@@ -72,14 +72,14 @@ namespace PokeCrafter.Context.Gen3
 
         public bool NationalDex
         {
-            get { return BlockData1.NationalPokedexAUnlocked; }
+            get { return TrainerInfo.NationalPokedexAUnlocked; }
             set
             {
                 // The unlock is stored in three places and all are set together; the getter reads
                 // only the first.
-                BlockData1.NationalPokedexAUnlocked = value;
-                BlockData3.NationalPokedexBUnlocked = value;
-                BlockData3.NationalPokedexCUnlocked = value;
+                TrainerInfo.NationalPokedexAUnlocked = value;
+                NationalPokedex.NationalPokedexBUnlocked = value;
+                NationalPokedex.NationalPokedexCUnlocked = value;
                 NotifyOfPropertyChange(() => NationalDex);
             }
         }
@@ -129,10 +129,10 @@ namespace PokeCrafter.Context.Gen3
             {
                 Pokemon.Clear();
                 _pokemon = null;
-                BlockData1 = null;
-                BlockData2 = null;
-                BlockData3 = null;
-                BlockData4 = null;
+                TrainerInfo = null;
+                TeamAndItems = null;
+                NationalPokedex = null;
+                RivalInfo = null;
             }
             return base.OnDeactivateAsync(close, cancellationToken);
         }

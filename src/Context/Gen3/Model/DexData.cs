@@ -60,15 +60,15 @@ namespace PokeCrafter.Context.Gen3.Model
                 _seen = value;
 
                 //Grab the seen blocks because all of them need to be changed
-                var seenA = BlockData1.PokedexSeenA;
-                var seenB = BlockData2.PokedexSeenB;
-                var seenC = BlockData4.PokedexSeenC;
+                var seenA = TrainerInfo.PokedexSeenA;
+                var seenB = TeamAndItems.PokedexSeenB;
+                var seenC = RivalInfo.PokedexSeenC;
                 seenA[DexId - 1] = value;
                 seenB[DexId - 1] = value;
                 seenC[DexId - 1] = value;
-                BlockData1.PokedexSeenA = seenA;
-                BlockData2.PokedexSeenB = seenB;
-                BlockData4.PokedexSeenC = seenC;
+                TrainerInfo.PokedexSeenA = seenA;
+                TeamAndItems.PokedexSeenB = seenB;
+                RivalInfo.PokedexSeenC = seenC;
 
                 NotifyOfPropertyChange(() => Seen);
             }
@@ -86,9 +86,9 @@ namespace PokeCrafter.Context.Gen3.Model
             {
                 _owned = value;
 
-                var owned = BlockData1.PokedexOwned;
+                var owned = TrainerInfo.PokedexOwned;
                 owned[DexId - 1] = value;
-                BlockData1.PokedexOwned = owned;
+                TrainerInfo.PokedexOwned = owned;
 
                 NotifyOfPropertyChange(() => Owned);
             }
@@ -114,21 +114,21 @@ namespace PokeCrafter.Context.Gen3.Model
 
         #endregion
 
-        public DexData(TrainerInfoBlockData blockData1, TeamAndItemsBlockData blockData2, NationalPokedexBAndCBlockData blockData3, RivalInfoBlockData blockData4)
+        public DexData(TrainerInfoBlockData trainerInfo, TeamAndItemsBlockData teamAndItems, NationalPokedexBAndCBlockData nationalPokedex, RivalInfoBlockData rivalInfo)
         {
-            BlockData1 = blockData1;
-            BlockData2 = blockData2;
-            BlockData3 = blockData3;
-            BlockData4 = blockData4;
+            TrainerInfo = trainerInfo;
+            TeamAndItems = teamAndItems;
+            NationalPokedex = nationalPokedex;
+            RivalInfo = rivalInfo;
         }
 
-        private TrainerInfoBlockData BlockData1
+        private TrainerInfoBlockData TrainerInfo
         {get; set;}
-        private TeamAndItemsBlockData BlockData2
+        private TeamAndItemsBlockData TeamAndItems
         { get; set; }
-        private NationalPokedexBAndCBlockData BlockData3
+        private NationalPokedexBAndCBlockData NationalPokedex
         { get; set; }
-        private RivalInfoBlockData BlockData4
+        private RivalInfoBlockData RivalInfo
         { get; set; }
     }
 }
