@@ -27,7 +27,7 @@ namespace PokeCrafter.Context.Gen3
             // _trainerInfo stays null when no block carries the trainer info section ID.
             var blocks = ((SaveData)AppData.CurrentSaveData).BlockDataCollection;
             _trainerInfo = blocks.Where(u => u.SectionID == SectionType.TRAINER_INFO).FirstOrDefault() as TrainerInfoBlockData;
-            bool _new = false;
+            bool isNew = false;
             // A blank nickname is treated as an empty slot and filled from the embedded default
             // file.
             if (!string.IsNullOrWhiteSpace(data.NickName))
@@ -43,13 +43,13 @@ namespace PokeCrafter.Context.Gen3
                 var assembly = Assembly.GetExecutingAssembly();
                 // GetManifestResourceStream returns null when no resource has this name.
                 using (Stream stream = assembly.GetManifestResourceStream("PokeCrafter.Resources.PKM.Pikachu_Default_FR.pkm"))
-                using (var dd = new MemoryStream())
+                using (var memoryStream = new MemoryStream())
                 {
-                    stream.CopyTo(dd);
-                    Data = new PokemonData(dd.ToArray(), true);
+                    stream.CopyTo(memoryStream);
+                    Data = new PokemonData(memoryStream.ToArray(), true);
                     // Only records built from the default file get the current trainer's name and
                     // IDs.
-                    _new = true;
+                    isNew = true;
                 }
             }
             if (ItemsList == null)
@@ -175,7 +175,7 @@ namespace PokeCrafter.Context.Gen3
 
                 // OverrideOT must come after SelectedPokemon is set, because RefreshPID reads
                 // SelectedPokemon.GenderRatioByte.
-                if (_new)
+                if (isNew)
                     OverrideOT();
             }
 
@@ -596,10 +596,9 @@ namespace PokeCrafter.Context.Gen3
                 }
                 set
                 {
-                    byte v = value;
                     // The level is stored before the lookups, so it changes even when no table row
                     // exists for it.
-                    Data.Level = v;
+                    Data.Level = value;
                     NotifyOfPropertyChange(() => Level);
 
                     if (SelectedPokemon != null)
@@ -609,7 +608,7 @@ namespace PokeCrafter.Context.Gen3
                         var result = AppData.Session.QueryOver<ExperienceTable>()
                             .Where(
                             u => u.ExperienceType == expType
-                                && u.Level == v
+                                && u.Level == value
                             ).Take(1)
                             .SingleOrDefault();
 
@@ -1200,8 +1199,7 @@ namespace PokeCrafter.Context.Gen3
                 {
                     try
                     {
-                        var b = File.ReadAllBytes(dlg.FileName);
-                        Data = new PokemonData(b, true);
+                        Data = new PokemonData(File.ReadAllBytes(dlg.FileName), true);
                         // Replacing Data leaves the selection fields from the previous record, so
                         // species and item are resolved again here. Going through the
                         // SelectedPokemon setter also resets the ability slot and replaces the
