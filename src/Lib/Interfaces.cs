@@ -1,5 +1,3 @@
-using PokeCrafter.Lib;
-
 namespace PokeCrafter.Lib
 {
     /// <summary>

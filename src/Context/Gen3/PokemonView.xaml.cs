@@ -4,7 +4,7 @@ using System.Windows;
 namespace PokeCrafter.Context.Gen3
 {
     /// <summary>
-    /// User control for Pokemon navigation tree.
+    /// Editor for one team member. The Save button opens a menu of save, import and export.
     /// </summary>
     public partial class PokemonView : UserControl
     {
